@@ -9,6 +9,8 @@ namespace TheFactory
     /// </summary>
     class Switch : Entity
     {
+        public Switch(ref Texture2D switch_tex, float x, float y) : this(ref switch_tex, x, y, false) { }
+
         public Switch(ref Texture2D switch_tex, float x, float y, bool initialState) :
             base(ref switch_tex, x, y, true)
         {
