@@ -2578,9 +2578,9 @@ namespace TheFactory
 
         /// <summary>
         /// One frame of play, in this order. Leave if the level is out of range. Check whether the
-        /// robot has exited and record the result. Handle the exit fade. Reload if needed. Start
-        /// the side thread. Build the timer text. Wait for the collision-flag reset. Run entity
-        /// physics and grid upkeep. Join the side thread and prune particles. Start the next
+        /// robot has exited and record the result. Handle the exit fade. Reload if needed. Run
+        /// the side thread to its end. Build the timer text. Wait for the collision-flag reset. Run
+        /// entity physics and grid upkeep. Prune particles. Start the next
         /// collision-flag reset, which then runs alongside Draw.
         /// </summary>
         public override void Update()
@@ -2685,6 +2685,9 @@ namespace TheFactory
 
             updateOtherThread = new Thread(updateOther);
             updateOtherThread.Start();
+            // particleList is a plain List, so the side thread's particles are all added before
+            // the entity pass below adds dust to the same list.
+            updateOtherThread.Join();
 
             // Timer string construction
             if (finalTime > 0)
@@ -3364,9 +3367,6 @@ namespace TheFactory
 
             // If All Is Over Synchronize Threads, Then Remove Particles and Regenerate Data
             TheFactory.darkLightEffect.Parameters["lightRadius"].SetValue(lightRadius);
-            // Particles may only be removed once the particle thread has finished updating the
-            // list.
-            updateOtherThread.Join();
             for (i = 0; i < particleList.Count; i++)
             {
                 if (!particleList[i].active)

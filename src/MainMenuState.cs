@@ -85,10 +85,12 @@ namespace TheFactory
             //initialize menu light positions
             gearPosition = new Vector2(165, 732);
             selectorPosition = new Vector2(295, 220);
+            // Made here, not in LoadContent, which runs on the loader thread and may not have
+            // reached them yet.
+            wideSG_LightPos = new Vector2[4];
+            SG_LightPos = new Vector2[4];
             for (byte i = 0; i < 4; i++)
             {
-                // Initialize fills arrays that LoadContent allocates, so LoadContent must run
-                // first or this indexing throws on a null array.
                 SG_LightPos[i] = new Vector2(992, 224 + 144 * i);
             }
             // The widescreen layout moves the 4:3 artwork by (128, 16) to centre it in 1280×800.
@@ -141,9 +143,7 @@ namespace TheFactory
 
         public override void LoadContent(ContentManager content)
         {
-            wideSG_LightPos = new Vector2[4];
             SG_Light = new Texture2D[4];
-            SG_LightPos = new Vector2[4];
             Level_Thumb = new Texture2D[10];
             slider_parts = new Texture2D[2];
             slider_positions = new Vector2[3];
