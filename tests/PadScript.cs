@@ -211,7 +211,7 @@ namespace TheFactory.Tests
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
-        static void ResetStatics()
+        public static void ResetStatics()
         {
             typeof(MainMenuState).GetField("isLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             MainMenuState.result = null;

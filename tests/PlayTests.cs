@@ -182,5 +182,21 @@ namespace TheFactory.Tests
             Assert.False(GameState.playElevatorStartSound || GameState.playElevatorStopSound || GameState.playSwitchSound
                 || GameState.playButtonDownSound || GameState.playButtonUpSound || GameState.nextTrack);
         }
+
+        [Fact]
+        public void RightStickPulledBackAndLetGoFlingsTheCrateUnderTheCursor()
+        {
+            Vector2 before = Vector2.Zero;
+            PadScript script = new PadScript();
+            script.UntilMenu().Press("A").Press("DPadRight").Press("A").Wait(300)
+                .Move(341 + 128, 584 + 16)
+                .Do(() => before = InGameState.entityList[9].Position)
+                .Line("RightStick=-1,-0.5", 3).Wait(20);
+
+            Play.Run(script, Play.Scores(1));
+
+            // Pulled down and left, it flies up and right, like a slingshot.
+            Assert.True(InGameState.entityList[9].Position.X > before.X + 100);
+        }
     }
 }
