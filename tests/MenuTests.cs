@@ -1,7 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using Microsoft.Xna.Framework;
 using Xunit;
 
 namespace TheFactory.Tests

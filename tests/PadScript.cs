@@ -22,7 +22,6 @@ namespace TheFactory.Tests
 
         public TheFactory Game { get; set; }
         public StringWriter Output { get; } = new StringWriter();
-        public int LinesRead { get; private set; }
         public int LinesLeft { get { return steps.Count; } }
 
         public PadScript Line(string line, int count = 1)
@@ -119,13 +118,11 @@ namespace TheFactory.Tests
                     {
                         throw new TimeoutException("Waited " + wait.Item2 + " frames in vain; the game printed:" + Environment.NewLine + Output);
                     }
-                    LinesRead++;
                     return held;
                 }
                 else
                 {
                     steps.Dequeue();
-                    LinesRead++;
                     return (string)step;
                 }
             }
