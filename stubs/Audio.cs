@@ -7,7 +7,6 @@ namespace Microsoft.Xna.Framework.Audio
 {
     public enum AudioStopOptions
     {
-        AsAuthored,
         Immediate
     }
 

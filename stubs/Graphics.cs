@@ -179,13 +179,13 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class EffectParameter
     {
-        public object Value { get; private set; }
+        object value;
 
-        public void SetValue(int value) { Value = value; }
-        public void SetValue(float value) { Value = value; }
-        public void SetValue(Vector2 value) { Value = value; }
-        public void SetValue(float[] value) { Value = value; }
-        public void SetValue(Vector2[] value) { Value = value; }
+        public void SetValue(int value) { this.value = value; }
+        public void SetValue(float value) { this.value = value; }
+        public void SetValue(Vector2 value) { this.value = value; }
+        public void SetValue(float[] value) { this.value = value; }
+        public void SetValue(Vector2[] value) { this.value = value; }
     }
 
     public class EffectParameterCollection
