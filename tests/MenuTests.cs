@@ -92,7 +92,7 @@ namespace TheFactory.Tests
             PadScript script = new PadScript();
             script.UntilMenu()
                 .Press("A")
-                .Press("DPadRight").Press("DPadRight").Press("DPadRight").Press("DPadRight")
+                .Press("DPadRight", 4)
                 .Press("A")
                 .Do(() => Assert.IsType<MainMenuState>(Top(script)))
                 .Press("DPadLeft").Press("A")
@@ -110,21 +110,13 @@ namespace TheFactory.Tests
         {
             PadScript script = new PadScript();
             script.UntilMenu()
-                .Press("A");
-            for (int i = 0; i < 10; i++)
-            {
-                script.Press("DPadRight");
-            }
+                .Press("A").Press("DPadRight", 10);
             // Level 9 is the last; story is open up to 5, time trial below 5, advanced from 10.
             script.Press("A").Press("DPadDown").Press("A").Press("DPadDown").Press("A")
                 .Do(() => Assert.IsType<MainMenuState>(Top(script)))
                 .Press("B").Press("A")
-                .Do(() => Assert.IsType<MainMenuState>(Top(script)));
-            for (int i = 0; i < 7; i++)
-            {
-                script.Press("LeftThumbstickLeft");
-            }
-            script.Press("DPadUp").Press("A")
+                .Do(() => Assert.IsType<MainMenuState>(Top(script)))
+                .Press("LeftThumbstickLeft", 7).Press("DPadUp").Press("A")
                 .Do(() => Assert.IsType<InGameState>(Top(script)))
                 .Wait(5);
 

@@ -38,10 +38,14 @@ namespace TheFactory.Tests
             return Line("", frames);
         }
 
-        /// <summary>Holds the button for one frame, then lets it go for one.</summary>
-        public PadScript Press(string button)
+        /// <summary>Holds the button for one frame, then lets it go for one, the given times.</summary>
+        public PadScript Press(string button, int times = 1)
         {
-            return Line(button).Wait(1);
+            for (int i = 0; i < times; i++)
+            {
+                Line(button).Wait(1);
+            }
+            return this;
         }
 
         public PadScript Do(Action action)

@@ -111,7 +111,7 @@ namespace TheFactory.Tests
         public void UnpaidCopyIsSentBackToTheMenuAtLevelFourAndAPaidOnePlaysOnPastLevelThree()
         {
             PadScript unpaid = new PadScript();
-            unpaid.UntilMenu().Press("A").Press("DPadRight").Press("DPadRight").Press("DPadRight").Press("DPadRight").Press("A")
+            unpaid.UntilMenu().Press("A").Press("DPadRight", 4).Press("A")
                 .Until(() => unpaid.Game.gameStack.Peek() is MainMenuState, 5)
                 .Wait(5);
             Play.Run(unpaid, Play.Scores(4));
@@ -119,7 +119,7 @@ namespace TheFactory.Tests
 
             PadScript paid = new PadScript();
             paid.Do(() => Guide.IsTrialMode = false)
-                .UntilMenu().Press("A").Press("DPadRight").Press("DPadRight").Press("DPadRight").Press("A")
+                .UntilMenu().Press("A").Press("DPadRight", 3).Press("A")
                 .Wait(300)
                 .Do(() => Robot.setPosition(1028 + 16, 646 - 60))
                 .Until(() => GameState.currentLevel == 4, 400)
@@ -133,12 +133,7 @@ namespace TheFactory.Tests
         public void ClearingLevelTenShowsTheCredits()
         {
             PadScript script = new PadScript();
-            script.Do(() => Guide.IsTrialMode = false).UntilMenu().Press("A");
-            for (int i = 0; i < 9; i++)
-            {
-                script.Press("DPadRight");
-            }
-            script.Press("A").Wait(60)
+            script.Do(() => Guide.IsTrialMode = false).UntilMenu().Press("A").Press("DPadRight", 9).Press("A").Wait(60)
                 .Do(() => Robot.setPosition(146 + 16, 181 - 60))
                 .Until(() => GameState.currentLevel == 10, 400)
                 .UntilShown(NL + "CREDITS |  | GAME DEVELOPERS |", 1500)
@@ -155,13 +150,9 @@ namespace TheFactory.Tests
         {
             PadScript script = new PadScript();
             script.Do(() => Guide.IsTrialMode = false)
-                .UntilMenu().Press("A").Press("DPadRight").Press("DPadRight").Press("DPadRight").Press("DPadRight").Press("A")
+                .UntilMenu().Press("A").Press("DPadRight", 4).Press("A")
                 .UntilShown("sound: Button Up", 900)
-                .Press("Start").Press("DPadDown").Press("A");
-            for (int i = 0; i < 7; i++)
-            {
-                script.Press("DPadRight");
-            }
+                .Press("Start").Press("DPadDown").Press("A").Press("DPadRight", 7);
             // Level 7's switch stands at (624, 334) and its base, at the bottom of the 48-high
             // sprite, is what the robot must land on.
             script.Press("A").Wait(2)
