@@ -443,29 +443,28 @@ namespace TheFactory
                                     // storage container, replacing any existing file.
                                     String filename = "SaveGame.xml";
 
-                                    IAsyncResult result = null;
+                                    // The game loop goes on while the Guide shows the selector,
+                                    // and the save is written in its callback once a device is
+                                    // chosen.
                                     if (!Guide.IsVisible)
                                     {
-                                        result = Guide.BeginShowStorageDeviceSelector(null, null);
+                                        Guide.BeginShowStorageDeviceSelector(delegate(IAsyncResult result)
+                                        {
+                                            StorageDevice device = Guide.EndShowStorageDeviceSelector(result);
+                                            // The file is written only to a chosen device that is
+                                            // connected.
+                                            if (device != null && device.IsConnected)
+                                            {
+                                                StorageContainer container = device.OpenContainer("TheFactory");
+                                                filename = Path.Combine(container.Path, filename);
+                                                FileStream fileStream = File.Create(filename);
+                                                XmlSerializer serializer = new XmlSerializer(typeof(Scores));
+                                                serializer.Serialize(fileStream, TheFactory.scores);
+                                                fileStream.Close();
+                                                container.Dispose();
+                                            }
+                                        }, null);
                                     }
-
-                                    // Wait until the user selects a device if it hasn't selected yet.
-                                    while (result.IsCompleted == false) { }
-
-                                    StorageDevice device = Guide.EndShowStorageDeviceSelector(result);
-                                    StorageContainer container = device.OpenContainer("TheFactory");
-                                    filename = Path.Combine(container.Path, filename);
-
-                                    // The file is written only while the device is connected. The
-                                    // container is disposed in both cases.
-                                    if (device.IsConnected)
-                                    {
-                                        FileStream fileStream = File.Create(filename);
-                                        XmlSerializer serializer = new XmlSerializer(typeof(Scores));
-                                        serializer.Serialize(fileStream, TheFactory.scores);
-                                        fileStream.Close();
-                                    }
-                                    container.Dispose();
                                 }
                             }
                             else

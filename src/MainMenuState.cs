@@ -227,10 +227,6 @@ namespace TheFactory
             if (!isSelectingLevel && !isOptions)
             {
                 //select or confirm menu choice
-                if (Input.isButtonReleased(Buttons.Start))
-                {
-                    GameState.pushNext = true;
-                }
                 if (Input.isButtonPressed(Buttons.DPadDown) || Input.isButtonPressed(Buttons.LeftThumbstickDown))
                 {
                     if (menu_choice < 3)
@@ -398,37 +394,33 @@ namespace TheFactory
                         //Save the game
 
                         string filename = "SaveGame.xml";
-                        IAsyncResult result = null; // pointer to ShowStorageDeviceSelector request for asynchronous handling
-                        // start
+                        // start; the game loop goes on while the Guide shows the selector, and
+                        // the save is written in its callback once the player has chosen
                         if (!Guide.IsVisible)
                         {
-                            result = Guide.BeginShowStorageDeviceSelector(null, null);
-                        }
-                        // wait
-                        while (!result.IsCompleted) { }
-
-                        StorageDevice device;
-                        StorageContainer container;
-                        device = Guide.EndShowStorageDeviceSelector(result);
-                        if (device != null)
-                        {
-                            container = device.OpenContainer("TheFactory");
-                            filename = Path.Combine(container.Path, filename);
-
-                            // Check to see whether the device is connected.
-                            if (device.IsConnected)
+                            Guide.BeginShowStorageDeviceSelector(delegate(IAsyncResult result)
                             {
-                                // Create the file.
-                                FileStream stream = File.Create(filename);
+                                StorageDevice device;
+                                StorageContainer container;
+                                device = Guide.EndShowStorageDeviceSelector(result);
+                                // Check to see whether a device was chosen and is connected.
+                                if (device != null && device.IsConnected)
+                                {
+                                    container = device.OpenContainer("TheFactory");
+                                    filename = Path.Combine(container.Path, filename);
 
-                                // Convert the object to xml data and put it in the stream
-                                XmlSerializer serializer = new XmlSerializer(typeof(Scores));
-                                serializer.Serialize(stream, TheFactory.scores);
+                                    // Create the file.
+                                    FileStream stream = File.Create(filename);
 
-                                // Close the file
-                                stream.Close();
-                            }
-                            container.Dispose();
+                                    // Convert the object to xml data and put it in the stream
+                                    XmlSerializer serializer = new XmlSerializer(typeof(Scores));
+                                    serializer.Serialize(stream, TheFactory.scores);
+
+                                    // Close the file
+                                    stream.Close();
+                                    container.Dispose();
+                                }
+                            }, null);
                         }
                     }
                 }

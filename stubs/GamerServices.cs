@@ -1,7 +1,8 @@
 // Stand-in for XNA Framework 3.1's Xbox LIVE gamer services (Microsoft.Xna.Framework.GamerServices).
 // Nothing is rebuilt: no gamer is signed in, no Guide is ever shown, this copy is an unpaid trial
 // that only a test's own call to the IsTrialMode setter can change, and the marketplace refuses.
-// The storage device selector completes at once with the one storage device, a folder.
+// The storage device selector completes at once with the one storage device, a folder, and calls
+// the callback that it was given.
 using System;
 using System.Threading;
 using Microsoft.Xna.Framework.Storage;
@@ -59,7 +60,12 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public static IAsyncResult BeginShowStorageDeviceSelector(AsyncCallback callback, object state)
         {
-            return new CompletedResult(state);
+            CompletedResult result = new CompletedResult(state);
+            if (callback != null)
+            {
+                callback(result);
+            }
+            return result;
         }
 
         public static StorageDevice EndShowStorageDeviceSelector(IAsyncResult result)

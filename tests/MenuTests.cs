@@ -19,6 +19,9 @@ namespace TheFactory.Tests
             script.UntilMenu()
                 .Press("DPadDown").Press("DPadDown").Press("DPadUp").Press("A")
                 .Press("B")
+                // Start chooses like A: Options again, and no level starts.
+                .Press("Start").Do(() => Assert.IsType<MainMenuState>(Top(script)))
+                .Press("B")
                 .Press("LeftThumbstickDown").Press("DPadDown").Press("A")
                 .Wait(50);
 
