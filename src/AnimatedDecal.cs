@@ -34,7 +34,7 @@ namespace TheFactory
             if (frame_timer == 3)
             {
                 frame_source.X += frame_source.Width;
-                if (frame_source.X >= decalTexture.Width)
+                if (frame_source.X > decalTexture.Width - frame_source.Width)
                     frame_source.X = 0;
                 frame_timer = 0;
             }

@@ -33,6 +33,7 @@ namespace TheFactory
                 position.Y = InGameState.decalList[prey].decalDestination.Y;
                 State = true;
             }
+            boundingBox.Teleport(ref position);
         }
     }
 }

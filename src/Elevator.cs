@@ -70,10 +70,10 @@ namespace TheFactory
         public void ActorCollision()
         {
             // if the actor jumps of the top of the elevator, we should not move
-            if (!moved)
+            if (!moving && !moved)
             {
                 // Covers contact at the underside of the box, which OnCollision does not handle;
-                // it still respects moved.
+                // like OnCollision, it starts only a lift that is neither moving nor done.
                 moving = true;
                 GameState.playElevatorStartSound = true; // play start sound
             }

@@ -56,6 +56,8 @@ namespace TheFactory
 		AudioCategory Music;
 		AudioCategory Default;
 		Cue MusicCue;
+		// Taken by the game thread and the audio thread whenever they stop, play or replace MusicCue.
+		readonly object musicCueLock = new object();
 		Cue MainMenuCue;
 		Cue DeactivateCue;
 		Cue ActivateCue;
@@ -256,10 +258,13 @@ namespace TheFactory
 				if (GameState.nextTrack == true)
 				{
 					GameState.nextTrack = false;
-					MusicCue.Stop(AudioStopOptions.Immediate);
-					// A stopped cue cannot be played again, so a new cue is fetched for each play.
-					MusicCue = sound.GetCue("Music Cue");
-					MusicCue.Play();
+					lock (musicCueLock)
+					{
+						MusicCue.Stop(AudioStopOptions.Immediate);
+						// A stopped cue cannot be played again, so a new cue is fetched for each play.
+						MusicCue = sound.GetCue("Music Cue");
+						MusicCue.Play();
+					}
 				}
 				if (GameState.playElevatorStopSound == true)
 				{
@@ -337,7 +342,10 @@ namespace TheFactory
 						MainMenuCue.Stop(AudioStopOptions.Immediate);
 						MainMenuCue.Dispose();
 						MainMenuCue = sound.GetCue("Main Menu");
-						MusicCue.Play();
+						lock (musicCueLock)
+						{
+							MusicCue.Play();
+						}
 
 						// Waits for the loader thread, since inGameState may still be loading.
 						while (inGameState.loaded == false)
@@ -368,9 +376,12 @@ namespace TheFactory
 					// it.
 					if (gameStack.Peek() is InGameState)
 					{
-						MusicCue.Stop(AudioStopOptions.Immediate);
-						MusicCue.Dispose();
-						MusicCue = sound.GetCue("Music Cue");
+						lock (musicCueLock)
+						{
+							MusicCue.Stop(AudioStopOptions.Immediate);
+							MusicCue.Dispose();
+							MusicCue = sound.GetCue("Music Cue");
+						}
 					}
 					gameStack.Pop();
 				}
@@ -382,9 +393,12 @@ namespace TheFactory
 					gameStack.Pop();
 					gameStack.Pop();
 					inGameState.UnloadAll();
-					MusicCue.Stop(AudioStopOptions.Immediate);
-					MusicCue.Dispose();
-					MusicCue = sound.GetCue("Music Cue");
+					lock (musicCueLock)
+					{
+						MusicCue.Stop(AudioStopOptions.Immediate);
+						MusicCue.Dispose();
+						MusicCue = sound.GetCue("Music Cue");
+					}
 					MainMenuCue.Play();
 				}
 
@@ -438,7 +452,7 @@ namespace TheFactory
 					ShaderTexture = Stage1RenderTarget.GetTexture();//not sure this matters, as long as we quickly draw the stage1 target it shouldn't matter
 
 					//blur blur
-					spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
+					spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None);
 					blurEffect.Begin(); //{Another Shader}
 					blurEffect.CurrentTechnique.Passes[0].Begin();
 
@@ -476,7 +490,7 @@ namespace TheFactory
                       darkLightEffect.Parameters["LightPosition2"].SetValue(InGameState.entityList[1].center);
                       darkLightEffect.Parameters["LightRadius2"].SetValue(InGameState.entityList[1].lightRange);
 
-                      spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
+                      spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None);
                       darkLightEffect.Begin();//{Some Dumb Shader}
                       darkLightEffect.CurrentTechnique.Passes[0].Begin();
                       spriteBatch.Draw(ShaderTexture, Vector2.Zero, Color.White);
@@ -486,7 +500,7 @@ namespace TheFactory
 					}
 					else //use ambient light version
 					{
-						spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
+						spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None);
 						darkLightEffect.Begin();
 						darkLightEffect.CurrentTechnique.Passes[1].Begin();
 						spriteBatch.Draw(ShaderTexture, Vector2.Zero, Color.White);
@@ -511,7 +525,7 @@ namespace TheFactory
 					spriteBatch.End();
 
 					//really would like to fade to alpha so i could fade to the background in stage 1, anyways try this custom shader!
-					spriteBatch.Begin(SpriteBlendMode.Additive, SpriteSortMode.Deferred, SaveStateMode.None);
+					spriteBatch.Begin(SpriteBlendMode.Additive, SpriteSortMode.Immediate, SaveStateMode.None);
 					darkLightEffect.Begin();//{Another Shader}
 					darkLightEffect.CurrentTechnique.Passes[2].Begin();
 					spriteBatch.Draw(ShaderTexture, Vector2.Zero, Color.White);

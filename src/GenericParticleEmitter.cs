@@ -221,7 +221,7 @@ namespace TheFactory
 
                 // In the burst mode the accumulator walks in steps of densityFrequency up to the
                 // frame count. With 0.5, two particles come out each frame.
-                while (densityAccumulator <= densityCounter)
+                while (densityAccumulator < densityCounter)
                 {
                     skewedDirection.X = direction.X
                         + chaos * (float)TheFactory.rand.NextDouble()
@@ -267,10 +267,6 @@ namespace TheFactory
 
                         InGameState.genParticlePool.RemoveAt(InGameState.genParticlePool.Count - 1);
                     }
-
-                    // Each burst particle is offset by the widescreen amount after it is spawned.
-                    // The single-particle branch does not apply this offset.
-                    InGameState.particleList[InGameState.particleList.Count - 1].Move(128, 16);
 
                     densityAccumulator += densityFrequency;
                 }

@@ -2805,20 +2805,17 @@ namespace TheFactory
                                         }
                                     }
                                 }
-                                else
+                                if (i > 3)
                                 {
-                                    if (i > 3)
+                                    if (BoundingBox.checkCollision(entity.boundingBox, collisionGrid[i - 3]))
                                     {
-                                        if (BoundingBox.checkCollision(entity.boundingBox, collisionGrid[i - 3]))
+                                        if (!entity.newGrids.Contains((short)(i - 3)))
                                         {
-                                            if (!entity.newGrids.Contains((short)(i - 3)))
-                                            {
-                                                entity.newGrids.Add((short)(i - 3));
-                                            }
-                                            if (!indexHolder[i - 3].Contains(entity.index))
-                                            {
-                                                indexHolder[i - 3].Add(entity.index);
-                                            }
+                                            entity.newGrids.Add((short)(i - 3));
+                                        }
+                                        if (!indexHolder[i - 3].Contains(entity.index))
+                                        {
+                                            indexHolder[i - 3].Add(entity.index);
                                         }
                                     }
                                 }
@@ -3054,20 +3051,17 @@ namespace TheFactory
                                         }
                                     }
                                 }
-                                else
+                                if (i > 3)
                                 {
-                                    if (i > 3)
+                                    if (BoundingBox.checkCollision(entity.boundingBox, collisionGrid[i - 3]))
                                     {
-                                        if (BoundingBox.checkCollision(entity.boundingBox, collisionGrid[i - 3]))
+                                        if (!entity.newGrids.Contains((short)(i - 3)))
                                         {
-                                            if (!entity.newGrids.Contains((short)(i - 3)))
-                                            {
-                                                entity.newGrids.Add((short)(i - 3));
-                                            }
-                                            if (!indexHolder[i - 3].Contains(entity.index))
-                                            {
-                                                indexHolder[i - 3].Add(entity.index);
-                                            }
+                                            entity.newGrids.Add((short)(i - 3));
+                                        }
+                                        if (!indexHolder[i - 3].Contains(entity.index))
+                                        {
+                                            indexHolder[i - 3].Add(entity.index);
                                         }
                                     }
                                 }
@@ -3209,20 +3203,17 @@ namespace TheFactory
                                         }
                                     }
                                 }
-                                else
+                                if (i > 3)
                                 {
-                                    if (i > 3)
+                                    if (BoundingBox.checkCollision(entity.boundingBox, collisionGrid[i - 3]))
                                     {
-                                        if (BoundingBox.checkCollision(entity.boundingBox, collisionGrid[i - 3]))
+                                        if (!entity.newGrids.Contains((short)(i - 3)))
                                         {
-                                            if (!entity.newGrids.Contains((short)(i - 3)))
-                                            {
-                                                entity.newGrids.Add((short)(i - 3));
-                                            }
-                                            if (!indexHolder[i - 3].Contains(entity.index))
-                                            {
-                                                indexHolder[i - 3].Add(entity.index);
-                                            }
+                                            entity.newGrids.Add((short)(i - 3));
+                                        }
+                                        if (!indexHolder[i - 3].Contains(entity.index))
+                                        {
+                                            indexHolder[i - 3].Add(entity.index);
                                         }
                                     }
                                 }
@@ -3371,7 +3362,9 @@ namespace TheFactory
             {
                 if (!particleList[i].active)
                 {
+                    // The next particle moves down into i, so i is looked at again.
                     RemoveParticle(i);
+                    i--;
                 }
             }
 

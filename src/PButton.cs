@@ -113,11 +113,11 @@ namespace TheFactory
                 timeLeft--;
             }
 
-            // When timeLeft reaches zero the texture goes back to up, but the bounding box keeps
-            // its last size. The up and lit textures are assumed to match that size.
+            // When timeLeft reaches zero the texture and the bounding box go back to up.
             if (timeLeft == 0)
             {
                 entityTexture = upTexture;
+                this.boundingBox.SetDimensions(upTexture.Width, upTexture.Height);
                 this.State = false;
             }
 

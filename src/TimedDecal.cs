@@ -100,7 +100,7 @@ namespace TheFactory
                 frame_source.X += (int)frame_source.Width;
                 // Wraps the source rectangle back to the start of the strip before it runs past
                 // the texture edge.
-                if (frame_source.X >= (int)decalTexture.Width - frame_source.Width)
+                if (frame_source.X > (int)decalTexture.Width - frame_source.Width)
                 {
                     frame_source.X = 0;
                 }

@@ -25,6 +25,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public enum SpriteSortMode
     {
+        Immediate,
         Deferred
     }
 

@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 namespace TheFactory.Tests
@@ -39,6 +41,33 @@ namespace TheFactory.Tests
             Assert.Equal(0f, robot.velocity.Y);
             Assert.True(robot.Position.X > 128 + 150);
             Assert.True(turned);
+        }
+
+        [Fact]
+        public void IntroLiftStripShowsEachOfItsTenFramesInTurn()
+        {
+            GameContent.Build(0, 0);
+            Texture2D strip = GameContent.Texture("AnimatedElevator");
+            TimedDecal lift = InGameState.decalList.OfType<TimedDecal>().First(decal => Play.Field<Texture2D>(decal, "decalTexture") == strip);
+            InGameState.levelTimer = 1000;
+            HashSet<int> shown = new HashSet<int>();
+            for (int tick = 0; tick < 20; tick++)
+            {
+                lift.Update();
+                shown.Add(Play.Field<Rectangle>(lift, "frame_source").X);
+            }
+            Assert.Equal(Enumerable.Range(0, 10).Select(frame => frame * strip.Width / 10), shown.OrderBy(x => x));
+        }
+
+        [Fact]
+        public void BurstParticlesStartAtTheirEmitter()
+        {
+            GameContent.Build(1, 0);
+            GenericParticleEmitter burst = InGameState.decalList.OfType<GenericParticleEmitter>().First(emitter => Play.Field<float>(emitter, "densityFrequency") < 1);
+            InGameState.particleList.Clear();
+            burst.Update();
+            Assert.NotEmpty(InGameState.particleList);
+            Assert.All(InGameState.particleList, particle => Assert.Equal(burst.decalDestination, Play.Field<Vector2>(particle, "position")));
         }
     }
 }
