@@ -121,7 +121,7 @@ namespace TheFactory
                         else
                         {
                             InGameState.dustParticlePool[InGameState.dustParticlePool.Count - 1].resetParticle(ref InGameState.dustParticle, 63, InGameState.entityList[otherIndex].Position.X + 6, InGameState.entityList[otherIndex].Position.Y + 54, 0f, temp.Y,2);
-                            InGameState.particleList.Add((DustParticle)InGameState.dustParticlePool[InGameState.dustParticlePool.Count - 1]);
+                            InGameState.particleList.Add(InGameState.dustParticlePool[InGameState.dustParticlePool.Count - 1]);
                             // Removing it from the pool after adding it prevents the same instance
                             // being handed out twice.
                             InGameState.dustParticlePool.RemoveAt(InGameState.dustParticlePool.Count - 1);
@@ -137,7 +137,7 @@ namespace TheFactory
                         else
                         {
                             InGameState.dustParticlePool[InGameState.dustParticlePool.Count - 1].resetParticle(ref InGameState.dustParticle, 63, InGameState.entityList[otherIndex].Position.X + 56, InGameState.entityList[otherIndex].Position.Y + 54, 0, temp.Y, 2);
-                            InGameState.particleList.Add((DustParticle)InGameState.dustParticlePool[InGameState.dustParticlePool.Count - 1]);
+                            InGameState.particleList.Add(InGameState.dustParticlePool[InGameState.dustParticlePool.Count - 1]);
                             InGameState.dustParticlePool.RemoveAt(InGameState.dustParticlePool.Count - 1);
                         }
                     }

@@ -50,7 +50,7 @@ namespace TheFactory
             animation_speed = anim_speed;
             frame_source = new Rectangle(0, 0, frame_width, frame_height);
 
-            boundingBox = new BoundingBox((float)frame_width, (float)frame_height);
+            boundingBox = new BoundingBox(frame_width, frame_height);
             boundingBox.Teleport(ref position);
         }
 

@@ -53,7 +53,7 @@ namespace TheFactory
                     // Takes the last pooled particle so that removal from the end of the list is
                     // cheap.
                     InGameState.fireParticlePool[InGameState.fireParticlePool.Count - 1].resetParticle(ref this.fireParticle, (ushort)(TheFactory.rand.Next(20) + 30), decalDestination.X, decalDestination.Y, temp.X, temp.Y, this.inBackground);
-                    InGameState.particleList.Add((FireParticle)InGameState.fireParticlePool[InGameState.fireParticlePool.Count - 1]);
+                    InGameState.particleList.Add(InGameState.fireParticlePool[InGameState.fireParticlePool.Count - 1]);
                     InGameState.fireParticlePool.RemoveAt(InGameState.fireParticlePool.Count - 1);
                 }
             }

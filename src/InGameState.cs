@@ -1283,7 +1283,7 @@ namespace TheFactory
                     {
                         AddEntity(new Crate(ref smallWoodCrate, 430, 130));
                         // Key 0 is the first non-fixed entity added in this level.
-                        entityList[(ushort)0].SetLightRadius(300f);
+                        entityList[0].SetLightRadius(300f);
                     }
                     AddEntity(new TrapDoorButton(ref trapDoorUp, ref smallButtonUp, ref smallButtonDown, 460, 160, 256, 140, true));
                     for (i = -1; i < 16; i++)
@@ -1958,7 +1958,7 @@ namespace TheFactory
                     }
                     else
                     {
-                        entityList[(ushort)0].SetLightRadius(300);
+                        entityList[0].SetLightRadius(300);
                         // The lamp is added as a non-fixed Crate, so state[0] - 1 is its key. It
                         // is only marked fixed after it has been stored, so it keeps a key in the
                         // non-fixed range while the physics pass treats it as fixed.
@@ -2728,7 +2728,7 @@ namespace TheFactory
                     // Update collision for entity that count
                     foreach (short gridsSpottedIn in entity.newGrids)
                     {
-                        i = (byte)gridsSpottedIn;
+                        i = gridsSpottedIn;
                         foreach (ushort index in indexHolder[i])
                         {
                             if (entity != entityList[index] && !entityList[index].isFixed)
@@ -2758,8 +2758,8 @@ namespace TheFactory
                         // newGrids while it walks the old set.
                         foreach (short gridSpottedIn in entity.newGrids)
                         {
-                            i = (byte)gridSpottedIn;
-                            entity.oldGrids.Add((short)i);
+                            i = gridSpottedIn;
+                            entity.oldGrids.Add(i);
                         }
 
                         // For each cell the entity was in, the entity is dropped from that cell if
@@ -2772,10 +2772,10 @@ namespace TheFactory
                         // in the same row.
                         foreach (short gridSpottedIn in entity.oldGrids)
                         {
-                            i = (byte)gridSpottedIn;
+                            i = gridSpottedIn;
                             if (!BoundingBox.checkCollision(entity.boundingBox, collisionGrid[i]))
                             {
-                                entity.newGrids.Remove((short)(i));
+                                entity.newGrids.Remove(i);
                                 indexHolder[i].Remove(entity.index);
                             }
                             if ((i + 1) % 4 != 0)
@@ -2935,7 +2935,7 @@ namespace TheFactory
 
                         foreach (short gridSpottedIn in entity.newGrids)
                         {
-                            i = (byte)gridSpottedIn;
+                            i = gridSpottedIn;
                             foreach (ushort iD in indexHolder[i])
                             {
                                 if (BoundingBox.checkCollision(ref checkBox, entityList[iD].boundingBox) && entity != entityList[iD])
@@ -2981,7 +2981,7 @@ namespace TheFactory
 
                         foreach (short gridSpottedIn in entity.newGrids)
                         {
-                            i = (byte)gridSpottedIn;
+                            i = gridSpottedIn;
                             foreach (ushort iD in indexHolder[i])
                             {
                                 if (BoundingBox.checkCollision(ref checkBox, entityList[iD].boundingBox) && entity != entityList[iD])
@@ -3011,17 +3011,17 @@ namespace TheFactory
                         entity.oldGrids.Clear();
                         foreach (short gridSpottedIn in entity.newGrids)
                         {
-                            i = (byte)gridSpottedIn;
-                            entity.oldGrids.Add((short)i);
+                            i = gridSpottedIn;
+                            entity.oldGrids.Add(i);
                         }
 
                         // Take data in oldGrids and places it in newGrids that we need to
                         foreach (short gridSpottedIn in entity.oldGrids)
                         {
-                            i = (byte)gridSpottedIn;
+                            i = gridSpottedIn;
                             if (!BoundingBox.checkCollision(entity.boundingBox, collisionGrid[i]))
                             {
-                                entity.newGrids.Remove((short)(i));
+                                entity.newGrids.Remove(i);
                                 indexHolder[i].Remove(entity.index);
                             }
                             if ((i + 1) % 4 != 0)
@@ -3163,17 +3163,17 @@ namespace TheFactory
                         entity.oldGrids.Clear();
                         foreach (short gridSpottedIn in entity.newGrids)
                         {
-                            i = (byte)gridSpottedIn;
-                            entity.oldGrids.Add((short)i);
+                            i = gridSpottedIn;
+                            entity.oldGrids.Add(i);
                         }
 
                         // Take data in oldGrids and places it in newGrids that we need to
                         foreach (short gridSpottedIn in entity.oldGrids)
                         {
-                            i = (byte)gridSpottedIn;
+                            i = gridSpottedIn;
                             if (!BoundingBox.checkCollision(entity.boundingBox, collisionGrid[i]))
                             {
-                                entity.newGrids.Remove((short)(i));
+                                entity.newGrids.Remove(i);
                                 indexHolder[i].Remove(entity.index);
                             }
                             if ((i + 1) % 4 != 0)
@@ -3307,7 +3307,7 @@ namespace TheFactory
                     {
                         foreach (short gridSpottedIn in entity.newGrids)
                         {
-                            i = (byte)gridSpottedIn;
+                            i = gridSpottedIn;
                             foreach (ushort index in indexHolder[i])
                             {
                                 if (entity != entityList[index])
@@ -3334,7 +3334,7 @@ namespace TheFactory
                     {
                         foreach (short gridSpottedIn in entity.newGrids)
                         {
-                            i = (byte)gridSpottedIn;
+                            i = gridSpottedIn;
                             foreach (ushort index in indexHolder[i])
                             {
                                 if (entity != entityList[index])

@@ -276,7 +276,7 @@ namespace TheFactory
                 targetGearRotation = 12 + 63.5f * menu_choice;
                 // Easing 15% of the remaining distance each frame gives a smooth approach that
                 // never quite lands on the target.
-                gearRotation = MathHelper.Lerp(gearRotation, (float)targetGearRotation, .15f);
+                gearRotation = MathHelper.Lerp(gearRotation, targetGearRotation, .15f);
                 selectorPosition.Y = MathHelper.Lerp(selectorPosition.Y, targetY, .15f);
 
                 //flicker effects
@@ -1087,7 +1087,7 @@ namespace TheFactory
                     if (level_page > 0)
                     {
                         temp.X = 300;
-                        temp.Y = (int)244;
+                        temp.Y = 244;
                         spriteBatch.Draw(leftArrow, temp, Color.White);
                         temp.Y += 240;
                         spriteBatch.Draw(leftArrow, temp, Color.White);

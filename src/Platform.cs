@@ -70,7 +70,7 @@ namespace TheFactory
 
                             // The item is added to the live list before it is removed from the
                             // pool, because both steps index Count - 1 of the pool.
-                            InGameState.particleList.Add((DustParticle)InGameState.dustParticlePool[InGameState.dustParticlePool.Count - 1]);
+                            InGameState.particleList.Add(InGameState.dustParticlePool[InGameState.dustParticlePool.Count - 1]);
 
                             InGameState.dustParticlePool.RemoveAt(InGameState.dustParticlePool.Count - 1);
                         }
@@ -96,7 +96,7 @@ namespace TheFactory
                                 temp.Y,
                                 2);
 
-                            InGameState.particleList.Add((DustParticle)InGameState.dustParticlePool[InGameState.dustParticlePool.Count - 1]);
+                            InGameState.particleList.Add(InGameState.dustParticlePool[InGameState.dustParticlePool.Count - 1]);
 
                             InGameState.dustParticlePool.RemoveAt(InGameState.dustParticlePool.Count - 1);
                         }

@@ -151,7 +151,7 @@ namespace TheFactory
                             rotation,
                             inBackground);
 
-                        InGameState.particleList.Add((GenParticle)InGameState.genParticlePool[InGameState.genParticlePool.Count - 1]);
+                        InGameState.particleList.Add(InGameState.genParticlePool[InGameState.genParticlePool.Count - 1]);
 
                         InGameState.genParticlePool.RemoveAt(InGameState.genParticlePool.Count - 1);
                     }

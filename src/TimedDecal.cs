@@ -30,7 +30,7 @@ namespace TheFactory
 
         // modified constructor w/ frames (animated), non-repeating
         public TimedDecal(ref Texture2D preloadedTexture, short x, short y, short destX, short destY, Vector2 speed, byte num_frames, uint turnOnTime, uint turnOffTime, bool isReversed, byte frame_speed, byte InBackground)
-            : base(ref preloadedTexture, (int)x, (int)y, 1f, 0f, InBackground)
+            : base(ref preloadedTexture, x, y, 1f, 0f, InBackground)
         {
             this.num_frames = num_frames;
             // Frames sit side by side in one strip, so each frame is the texture width divided by
@@ -64,7 +64,7 @@ namespace TheFactory
 
         // overloaded decal constructor ^^ (only animated)
         public TimedDecal(ref Texture2D preloadedTexture, short x, short y, short destX, short destY, Vector2 speed, byte num_frames, uint turnOnTime, uint turnOffTime, bool isReversed, byte frame_speed, float scale, float rotation, byte InBackground)
-            : base(ref preloadedTexture, (int)x, (int)y, scale, rotation, InBackground)
+            : base(ref preloadedTexture, x, y, scale, rotation, InBackground)
         {
             this.num_frames = num_frames;
             frame_source = new Rectangle(0, 0, preloadedTexture.Width / num_frames, preloadedTexture.Height);
@@ -97,10 +97,10 @@ namespace TheFactory
             frame_timer++;
             if (frame_timer >= frame_speed)
             {
-                frame_source.X += (int)frame_source.Width;
+                frame_source.X += frame_source.Width;
                 // Wraps the source rectangle back to the start of the strip before it runs past
                 // the texture edge.
-                if (frame_source.X > (int)decalTexture.Width - frame_source.Width)
+                if (frame_source.X > decalTexture.Width - frame_source.Width)
                 {
                     frame_source.X = 0;
                 }
