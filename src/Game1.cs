@@ -221,11 +221,8 @@ namespace TheFactory
 		/// </summary>
 		void loadOther()//thread, load the game states
 		{
-			{
-				Thread currentThread = Thread.CurrentThread;
-				// Keeps this loading work on a different hardware thread from the audio thread.
-				currentThread.SetProcessorAffinity(5);
-			}
+			// Keeps this loading work on a different hardware thread from the audio thread.
+			Thread.CurrentThread.SetProcessorAffinity(5);
 
 			creditsState.LoadContent(Content);
 			mainMenuState.LoadContent(Content);
@@ -246,10 +243,7 @@ namespace TheFactory
 
 		void audioProcess()//threaded audio stuff
 		{
-			{
-				Thread currentThread = Thread.CurrentThread;
-				currentThread.SetProcessorAffinity(4);
-			}
+			Thread.CurrentThread.SetProcessorAffinity(4);
 
 			while (true)
 			{
