@@ -17,7 +17,7 @@ namespace TheFactory.Tests
         {
             PadScript script = new PadScript();
             script.UntilMenu()
-                .Press("DPadDown").Press("DPadDown").Press("DPadUp").Press("A")
+                .Press("DPadDown", 2).Press("DPadUp").Press("A")
                 .Press("B")
                 // Start chooses like A: Options again, and no level starts.
                 .Press("Start").Do(() => Assert.IsType<MainMenuState>(Top(script)))
@@ -38,7 +38,7 @@ namespace TheFactory.Tests
             short heightAfterAWhile = 0;
             PadScript script = new PadScript();
             script.UntilMenu()
-                .Press("DPadDown").Press("DPadDown").Press("A")
+                .Press("DPadDown", 2).Press("A")
                 .Wait(100)
                 .Do(() => heightAfterAWhile = Play.Field<short>(Play.Field<CreditsState>(script.Game, "creditsState"), "initial_height"))
                 .Press("B")
@@ -141,14 +141,14 @@ namespace TheFactory.Tests
                 .Do(() => Assert.IsType<InGameState>(Top(script)))
                 .Line("Disconnected", 3)
                 .Do(() => Assert.IsType<InGameMenu>(Top(script)))
-                .Press("DPadDown").Press("DPadDown").Press("A")
+                .Press("DPadDown", 2).Press("A")
                 .Press("DPadDown").Press("A").Press("B").Press("Back").Wait(1)
                 // The running level is rebuilt for 1024x768: the exit lift is back at x 900.
                 .Do(() => Assert.Equal(900, InGameState.entityList[1001].Position.X))
                 .Press("Start").Press("DPadDown").Press("A").Press("A").Wait(1)
                 .Do(() => Assert.Equal(0, GameState.currentLevel))
                 .Wait(5)
-                .Press("Start").Press("DPadDown").Press("DPadDown").Press("DPadDown").Press("A")
+                .Press("Start").Press("DPadDown", 3).Press("A")
                 .Do(() => Assert.IsType<MainMenuState>(Top(script)))
                 .Wait(5);
 

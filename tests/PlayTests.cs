@@ -88,7 +88,7 @@ namespace TheFactory.Tests
         public void AdvancedLayoutBuildsAndAClearIsMarked()
         {
             PadScript script = new PadScript();
-            script.UntilMenu().Press("A").Press("DPadRight").Press("DPadDown").Press("DPadDown").Press("A")
+            script.UntilMenu().Press("A").Press("DPadRight").Press("DPadDown", 2).Press("A")
                 .Wait(400)
                 .Do(() =>
                 {

@@ -9,7 +9,7 @@ namespace TheFactory.Tests
         public void ProgramStartsAtTheSplashReachesTheMenuAndEndsOnExit()
         {
             PadScript script = new PadScript().UntilMenu()
-                .Press("DPadDown").Press("DPadDown").Press("DPadDown").Press("A")
+                .Press("DPadDown", 3).Press("A")
                 .Wait(100);
 
             string output = Play.RunMain(script);
